@@ -1,6 +1,6 @@
 using BepInEx;
 using BepInEx.Configuration;
-using ValEx.API;
+using static ValEx.API;
 using System.Collections.Generic;
 using System.Security;
 using System.Security.Permissions;
@@ -245,9 +245,9 @@ namespace ValEx
                     true, new RequirementConfig { Item = "CoinsSteel_VE", Amount = 5 },
                     new RequirementConfig { Item = "EssenceFlamyr_VE", Amount = 1 });
 
-                    MaterialsEnabled.Add("Coins                     - BoneCoins_VE\tBronzeCoins_VE\t\tIronCoins_VE,");
-                    MaterialsEnabled.Add("                            SilverCoins_VE\tBlackMetalCoins_VE\tTitaniumCoins_VE,");
-                    MaterialsEnabled.Add("                            SteelCoins_VE\tFromyrCoins_VE\t\tFlamyrCoins_VE");
+                    MaterialsEnabled.Add("Coins                     - CoinsBone_VE\tCoinsBronze_VE\t\tCoinsIron_VE,");
+                    MaterialsEnabled.Add("                            CoinsSilver_VE\tCoinsBlackMetal_VE\tCoinsTitanium_VE,");
+                    MaterialsEnabled.Add("                            CoinsSteel_VE\tCoinsFromyr_VE\t\tCoinsFlamyr_VE");
                 }
 
                 if (GlassEnabled.Value == true)
@@ -260,7 +260,7 @@ namespace ValEx
                     new BasicItem().WithConfigs("", "Glass", "Iron", 1, "piece_stonecutter", 1, "_VE", true, 0, true, 
                     new RequirementConfig { Item = "SlagGlass_VE", Amount = 2 });
 
-                    MaterialsEnabled.Add("Glass                     - GlassSlag_VE\tGlass_VE");
+                    MaterialsEnabled.Add("Glass                     - SlagGlass_VE\tGlass_VE");
                 }
 
                 if (GlassEnabled.Value == true)
@@ -600,7 +600,7 @@ namespace ValEx
                                         _.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
                                     }
 
-                                    GearPartsEnabled[GearPartsEnabled.Count - 1].Insert(GearPartsEnabled[GearPartsEnabled.Count - 1].Length -1, $" - {PreGenVariationList[b]}{PreGenPartList[a]}{_modTag}");
+                                    GearPartsEnabled[GearPartsEnabled.Count - 1] = GearPartsEnabled[GearPartsEnabled.Count - 1].Insert(GearPartsEnabled[GearPartsEnabled.Count - 1].Length, $" - {PreGenVariationList[b]}{PreGenPartList[a]}{_modTag}");
                                 }
                             }
                         }
@@ -731,13 +731,16 @@ namespace ValEx
                                         _.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
                                     }
 
-                                    GearPartsEnabled[GearPartsEnabled.Count - 1].Insert(GearPartsEnabled[GearPartsEnabled.Count - 1].Length - 1, $" - {PreGenVariationList[b]}{PreGenPartList[a]}{_modTag}");
+                                    GearPartsEnabled[GearPartsEnabled.Count - 1] = GearPartsEnabled[GearPartsEnabled.Count - 1].Insert(GearPartsEnabled[GearPartsEnabled.Count - 1].Length, $" - {PreGenVariationList[b]}{PreGenPartList[a]}{_modTag}");
                                 }
                             }
                         }
                     }
                 }
-                
+
+                Logger.LogInfo("Materials enabled:\n" + string.Join("\n", MaterialsEnabled));
+                Logger.LogInfo("Gear parts enabled:\n" + string.Join("\n", GearPartsEnabled));
+
                 // Unsubscribing here means that a later firing of the event does not register
                 // every item and piece a second time.
                 PrefabManager.OnVanillaPrefabsAvailable -= Features;
