@@ -174,7 +174,6 @@ namespace Jotunn.Managers
 
         public bool AddItem(CustomItem customItem)
         {
-            if (customItem.ItemPrefab == null) return false;
             Items.Add(customItem);
             return true;
         }
@@ -186,7 +185,6 @@ namespace Jotunn.Managers
                 string name = item.ItemPrefab.name;
                 ObjectDB.instance.m_recipes.Add(new Recipe
                 {
-                    name = "Recipe_" + name,
                     m_item = item.ItemDrop,
                     m_amount = item.Config.Amount,
                     m_craftingStation = PrefabManager.Station(item.Config.CraftingStation, name),
@@ -205,7 +203,6 @@ namespace Jotunn.Managers
 
         public bool AddPiece(CustomPiece customPiece)
         {
-            if (customPiece.PiecePrefab == null) return false;
             Pieces.Add(customPiece);
             return true;
         }
