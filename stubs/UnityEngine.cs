@@ -96,12 +96,16 @@ namespace UnityEngine
     public class Material : Object { }
 
     // A bundle gives a blank asset of the asked type under the asked name: the project's bundle is a blank placeholder.
+    // As in Unity, the bundle reads its assets from the stream it was loaded from, which must stay open meanwhile.
     public class AssetBundle : Object
     {
-        public static AssetBundle LoadFromStream(Stream stream) => new AssetBundle();
+        Stream stream;
+
+        public static AssetBundle LoadFromStream(Stream stream) => new AssetBundle { stream = stream };
 
         public T LoadAsset<T>(string name) where T : Object
         {
+            stream.Seek(0, SeekOrigin.Begin);
             T asset = (T)Activator.CreateInstance(typeof(T));
             asset.name = name;
             return asset;

@@ -81,6 +81,7 @@ public class FirstStartTests : IClassFixture<FirstStart>
     [Fact]
     public void RegistersTheGlassBuildingSet()
     {
+        // The icons and the material are read from the core's bundle well after the core's Awake has loaded it.
         Assert.Equal(37, Count(game.Output, @"^piece Glass_\w+ \(base \w+\) in _HammerPieceTable at piece_workbench for Glass_VE x1; icon icon_glass\w+, material Glass$"));
         Assert.Contains("piece Glass_Door (base wood_door) in _HammerPieceTable at piece_workbench for Glass_VE x1; icon icon_glassdoor, material Glass\n", game.Output);
     }

@@ -16,13 +16,10 @@ namespace Shared
             var resourceName = execAssembly.GetManifestResourceNames()
                 .Single(str => str.EndsWith(fileName));
 
-            // The stream is disposed when the method returns, right after the bundle is loaded
-            // from it.
-            using (var stream = execAssembly.GetManifestResourceStream(resourceName))
-            {
+            // The stream stays open: the bundle reads its assets from it for as long as it is loaded.
+            var stream = execAssembly.GetManifestResourceStream(resourceName);
 
-                return AssetBundle.LoadFromStream(stream);
-            }
+            return AssetBundle.LoadFromStream(stream);
         }
     }
 }
