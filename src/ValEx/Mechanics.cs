@@ -20,9 +20,9 @@ using BepInEx.Bootstrap;
 
 namespace ValEx
 {
-    [BepInPlugin("TorraVex.ValExMechanics", "ValheimExpanded: + Mechanics Module", "0.5.3")]
+    [BepInPlugin(PluginGUID, PluginName, PluginVersion)]
     [BepInDependency(Jotunn.Main.ModGuid)]
-    [BepInDependency("TorraVex.ValEx")]
+    [BepInDependency(Core.PluginGUID)]
     [NetworkCompatibility(CompatibilityLevel.EveryoneMustHaveMod, VersionStrictness.Minor)]
 
     public class Mechanics : BaseUnityPlugin
