@@ -571,33 +571,33 @@ namespace ValEx
 
                                     // Every field is copied from the locals above, so a new
                                     // default has to be set on the local, not here.
-                                    GearPart _ = new GearPart();
-                                    _.Station = GP_station;
-                                    _.MinStationLevel = GP_minStationLevel;
-                                    _.Value = GP_value;
-                                    _.Teleportable = GP_teleportable;
-                                    _.Amount = GP_amount;
-                                    _.Slot1Item = GP_slot1Item;
-                                    _.Slot1Amount = GP_slot1Amount;
-                                    _.Slot1AmountPerLevel = GP_slot1AmountPerLevel;
-                                    _.Slot2Item = GP_slot2Item;
-                                    _.Slot2Amount = GP_slot2Amount;
-                                    _.Slot2AmountPerLevel = GP_slot2AmountPerLevel;
-                                    _.Slot3Item = GP_slot3Item;
-                                    _.Slot3Amount = GP_slot3Amount;
-                                    _.Slot3AmountPerLevel = GP_slot3AmountPerLevel;
-                                    _.Slot4Item = GP_slot4Item;
-                                    _.Slot4Amount = GP_slot4Amount;
-                                    _.Slot4AmountPerLevel = GP_slot4AmountPerLevel;
+                                    GearPart gearPart = new GearPart();
+                                    gearPart.Station = GP_station;
+                                    gearPart.MinStationLevel = GP_minStationLevel;
+                                    gearPart.Value = GP_value;
+                                    gearPart.Teleportable = GP_teleportable;
+                                    gearPart.Amount = GP_amount;
+                                    gearPart.Slot1Item = GP_slot1Item;
+                                    gearPart.Slot1Amount = GP_slot1Amount;
+                                    gearPart.Slot1AmountPerLevel = GP_slot1AmountPerLevel;
+                                    gearPart.Slot2Item = GP_slot2Item;
+                                    gearPart.Slot2Amount = GP_slot2Amount;
+                                    gearPart.Slot2AmountPerLevel = GP_slot2AmountPerLevel;
+                                    gearPart.Slot3Item = GP_slot3Item;
+                                    gearPart.Slot3Amount = GP_slot3Amount;
+                                    gearPart.Slot3AmountPerLevel = GP_slot3AmountPerLevel;
+                                    gearPart.Slot4Item = GP_slot4Item;
+                                    gearPart.Slot4Amount = GP_slot4Amount;
+                                    gearPart.Slot4AmountPerLevel = GP_slot4AmountPerLevel;
                                     // The configs flag is read per variation, after the part
                                     // toggle has already passed.
                                     if(FeatureWithConfigsEnabled.Value == true)
                                     {
-                                        _.WithConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
+                                        gearPart.WithConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
                                     }
                                     else
                                     {
-                                        _.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
+                                        gearPart.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
                                     }
 
                                     GearPartsEnabled[GearPartsEnabled.Count - 1] = GearPartsEnabled[GearPartsEnabled.Count - 1].Insert(GearPartsEnabled[GearPartsEnabled.Count - 1].Length, $" - {PreGenVariationList[b]}{PreGenPartList[a]}{_modTag}");
@@ -704,31 +704,31 @@ namespace ValEx
                                         GP_slot2Amount = 3;
                                     }
 
-                                    GearPart _ = new GearPart();
-                                    _.Station = GP_station;
-                                    _.MinStationLevel = GP_minStationLevel;
-                                    _.Value = GP_value;
-                                    _.Teleportable = GP_teleportable;
-                                    _.Amount = GP_amount;
-                                    _.Slot1Item = GP_slot1Item;
-                                    _.Slot1Amount = GP_slot1Amount;
-                                    _.Slot1AmountPerLevel = GP_slot1AmountPerLevel;
-                                    _.Slot2Item = GP_slot2Item;
-                                    _.Slot2Amount = GP_slot2Amount;
-                                    _.Slot2AmountPerLevel = GP_slot2AmountPerLevel;
-                                    _.Slot3Item = GP_slot3Item;
-                                    _.Slot3Amount = GP_slot3Amount;
-                                    _.Slot3AmountPerLevel = GP_slot3AmountPerLevel;
-                                    _.Slot4Item = GP_slot4Item;
-                                    _.Slot4Amount = GP_slot4Amount;
-                                    _.Slot4AmountPerLevel = GP_slot4AmountPerLevel;
+                                    GearPart gearPart = new GearPart();
+                                    gearPart.Station = GP_station;
+                                    gearPart.MinStationLevel = GP_minStationLevel;
+                                    gearPart.Value = GP_value;
+                                    gearPart.Teleportable = GP_teleportable;
+                                    gearPart.Amount = GP_amount;
+                                    gearPart.Slot1Item = GP_slot1Item;
+                                    gearPart.Slot1Amount = GP_slot1Amount;
+                                    gearPart.Slot1AmountPerLevel = GP_slot1AmountPerLevel;
+                                    gearPart.Slot2Item = GP_slot2Item;
+                                    gearPart.Slot2Amount = GP_slot2Amount;
+                                    gearPart.Slot2AmountPerLevel = GP_slot2AmountPerLevel;
+                                    gearPart.Slot3Item = GP_slot3Item;
+                                    gearPart.Slot3Amount = GP_slot3Amount;
+                                    gearPart.Slot3AmountPerLevel = GP_slot3AmountPerLevel;
+                                    gearPart.Slot4Item = GP_slot4Item;
+                                    gearPart.Slot4Amount = GP_slot4Amount;
+                                    gearPart.Slot4AmountPerLevel = GP_slot4AmountPerLevel;
                                     if (FeatureWithConfigsEnabled.Value == true) 
                                     {
-                                        _.WithConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
+                                        gearPart.WithConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
                                     }
                                     else
                                     { 
-                                        _.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
+                                        gearPart.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
                                     }
 
                                     GearPartsEnabled[GearPartsEnabled.Count - 1] = GearPartsEnabled[GearPartsEnabled.Count - 1].Insert(GearPartsEnabled[GearPartsEnabled.Count - 1].Length, $" - {PreGenVariationList[b]}{PreGenPartList[a]}{_modTag}");
