@@ -99,12 +99,12 @@ namespace ValEx
                 public int Slot4AmountPerLevel { get; set; }
 
                 /// <summary>
-                /// Binds the values set in the part's section "{ids}_{part}.{variation}" and registers the part
+                /// Binds the values set in the part's section "{setNumber}_{part}.{variation}" and registers the part
                 /// from the entries.
                 /// </summary>
-                public void WithConfigs(string part, string variation, string basePrefab, string modTag, string ids, bool recall)
+                public void WithConfigs(string part, string variation, string basePrefab, string modTag, string setNumber, bool recall)
                 {
-                    string section = $"{ids}_{part}.{variation}";
+                    string section = $"{setNumber}_{part}.{variation}";
                     Station = Bind(section, "Crafting Station", Station, recall, "Parts");
                     MinStationLevel = Bind(section, "Minimum Station Level", MinStationLevel, recall, "Parts");
                     Value = Bind(section, "Value", Value, recall, "Parts");
@@ -122,13 +122,13 @@ namespace ValEx
                     Slot4Item = Bind(section, "Slot 4 Item", Slot4Item, recall, "Parts");
                     Slot4Amount = Bind(section, "Slot 4 Amount", Slot4Amount, recall, "Parts");
                     Slot4AmountPerLevel = Bind(section, "Slot 4 Amount Per Level", Slot4AmountPerLevel, recall, "Parts");
-                    WithoutConfigs(part, variation, basePrefab, modTag, ids, recall);
+                    WithoutConfigs(part, variation, basePrefab, modTag, setNumber, recall);
                 }
 
                 /// <summary>
                 /// Registers variation + part + modTag from the values set, from the slots whose amount is above 0.
                 /// </summary>
-                public void WithoutConfigs(string part, string variation, string basePrefab, string modTag, string ids, bool recall)
+                public void WithoutConfigs(string part, string variation, string basePrefab, string modTag, string setNumber, bool recall)
                 {
                     var slots = new[]
                     {

@@ -348,16 +348,16 @@ namespace ValEx
                     // changes which ingredients each set uses, as well as its section number.
                     for (int a = 0; a < PreGenPartList.Count; a++)
                     {
-                        string ids;
+                        string setNumber;
                         // Zero-pads the set number so section names sort in list order: a = 0
                         // gives "01", a = 8 gives "09" and a = 18 gives "19".
-                        if (a + 1 < 10) { ids = $"0{a + 1}"; }
-                        else { ids = $"{a + 1}"; }
+                        if (a + 1 < 10) { setNumber = $"0{a + 1}"; }
+                        else { setNumber = $"{a + 1}"; }
 
                         // The property is overwritten on every pass, so after the loop it holds
                         // only the toggle for the last set. Each set's decision is taken from it
                         // immediately below.
-                        ContentEnabled = ValEx.API.New.ConfigBind<bool>($"{ids}_{PreGenPartList[a]}", $"Generate Part Set", true, "", recall: true, category: "Parts"); 
+                        ContentEnabled = ValEx.API.New.ConfigBind<bool>($"{setNumber}_{PreGenPartList[a]}", $"Generate Part Set", true, "", recall: true, category: "Parts"); 
                         if (ContentEnabled.Value == true)
                         {
                             // Adds one summary entry per enabled set. The per-variation lines
@@ -369,10 +369,10 @@ namespace ValEx
                                 // The part toggle and the configs toggle share one section and
                                 // differ only by key. For example, a = 0 and b = 0 give the
                                 // section "01_Wood.Nails".
-                                FeatureEnabled = ValEx.API.New.ConfigBind<bool>($"{ids}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Part", true, "", recall: true, category: "Parts"); 
+                                FeatureEnabled = ValEx.API.New.ConfigBind<bool>($"{setNumber}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Part", true, "", recall: true, category: "Parts"); 
                                 // This toggle defaults to false, so a part takes the
                                 // WithoutConfigs path unless the setting is turned on.
-                                FeatureWithConfigsEnabled = ValEx.API.New.ConfigBind<bool>($"{ids}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Configs", false, "", recall: true, category: "Parts"); 
+                                FeatureWithConfigsEnabled = ValEx.API.New.ConfigBind<bool>($"{setNumber}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Configs", false, "", recall: true, category: "Parts"); 
                                 if (FeatureEnabled.Value == true)
                                 {
                                     // GearPart
@@ -593,11 +593,11 @@ namespace ValEx
                                     // toggle has already passed.
                                     if(FeatureWithConfigsEnabled.Value == true)
                                     {
-                                        gearPart.WithConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
+                                        gearPart.WithConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, setNumber, true);
                                     }
                                     else
                                     {
-                                        gearPart.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
+                                        gearPart.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, setNumber, true);
                                     }
 
                                     GearPartsEnabled[GearPartsEnabled.Count - 1] = GearPartsEnabled[GearPartsEnabled.Count - 1].Insert(GearPartsEnabled[GearPartsEnabled.Count - 1].Length, $" - {PreGenVariationList[b]}{PreGenPartList[a]}{_modTag}");
@@ -625,15 +625,15 @@ namespace ValEx
                         // The numbering continues after the first batch, which ends at "19": a = 0
                         // gives "20" and a = 4 gives "24". These are already two digits, so no
                         // padding is needed.
-                        string ids = $"{a + 20}";
-                        ContentEnabled = ValEx.API.New.ConfigBind<bool>($"{ids}_{PreGenPartList[a]}", $"Generate Part Set", true, "", recall: true, category: "Parts");
+                        string setNumber = $"{a + 20}";
+                        ContentEnabled = ValEx.API.New.ConfigBind<bool>($"{setNumber}_{PreGenPartList[a]}", $"Generate Part Set", true, "", recall: true, category: "Parts");
                         if (ContentEnabled.Value == true)
                         {
                             GearPartsEnabled.Add($"{PreGenPartList[a]}" + "");
                             for (int b = 0; b < PreGenVariationList.Count; b++)
                             {
-                                FeatureEnabled = ValEx.API.New.ConfigBind<bool>($"{ids}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Part", true, "", recall: true, category: "Parts");
-                                FeatureWithConfigsEnabled = ValEx.API.New.ConfigBind<bool>($"{ids}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Configs", false, "", recall: true, category: "Parts");
+                                FeatureEnabled = ValEx.API.New.ConfigBind<bool>($"{setNumber}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Part", true, "", recall: true, category: "Parts");
+                                FeatureWithConfigsEnabled = ValEx.API.New.ConfigBind<bool>($"{setNumber}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Configs", false, "", recall: true, category: "Parts");
                                 if (FeatureEnabled.Value == true)
                                 {
                                     // GearPart
@@ -724,11 +724,11 @@ namespace ValEx
                                     gearPart.Slot4AmountPerLevel = GP_slot4AmountPerLevel;
                                     if (FeatureWithConfigsEnabled.Value == true) 
                                     {
-                                        gearPart.WithConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
+                                        gearPart.WithConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, setNumber, true);
                                     }
                                     else
                                     { 
-                                        gearPart.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, ids, true);
+                                        gearPart.WithoutConfigs(PreGenPartList[a], PreGenVariationList[b], PreGenVariationItemBList[b], _modTag, setNumber, true);
                                     }
 
                                     GearPartsEnabled[GearPartsEnabled.Count - 1] = GearPartsEnabled[GearPartsEnabled.Count - 1].Insert(GearPartsEnabled[GearPartsEnabled.Count - 1].Length, $" - {PreGenVariationList[b]}{PreGenPartList[a]}{_modTag}");
