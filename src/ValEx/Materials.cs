@@ -363,7 +363,7 @@ namespace ValEx
                             // Adds one summary entry per enabled set. The per-variation lines
                             // below refer to the last element, so this Add must come before the
                             // inner loop.
-                            GearPartsEnabled.Add($"{PreGenPartList[a]}" +"");
+                            GearPartsEnabled.Add(PreGenPartList[a]);
                             for (int b = 0; b < PreGenVariationList.Count; b++)
                             {
                                 // The part toggle and the configs toggle share one section and
@@ -629,7 +629,7 @@ namespace ValEx
                         ContentEnabled = ValEx.API.New.ConfigBind<bool>($"{setNumber}_{PreGenPartList[a]}", $"Generate Part Set", true, "", recall: true, category: "Parts");
                         if (ContentEnabled.Value == true)
                         {
-                            GearPartsEnabled.Add($"{PreGenPartList[a]}" + "");
+                            GearPartsEnabled.Add(PreGenPartList[a]);
                             for (int b = 0; b < PreGenVariationList.Count; b++)
                             {
                                 FeatureEnabled = ValEx.API.New.ConfigBind<bool>($"{setNumber}_{PreGenPartList[a]}.{PreGenVariationList[b]}", $"Generate Part", true, "", recall: true, category: "Parts");
